@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class Quit : MonoBehaviour {
+
+
+    // Use this for initialization
+    void Start () {
+	   
+	}
+	
+	// Update is called once per frame
+	void Update () {
+
+        // quit the game
+        if (Input.GetKeyDown("escape"))
+        {
+            Application.Quit();
+        }
+    }
+}
