@@ -286,11 +286,6 @@ namespace UnityEngine
                 return target;
             return current + d * (maxDistanceDelta / length);
         }
-
-        public override string ToString()
-        {
-            return string.Format("({0:F2}, {1:F2}, {2:F2})", x, y, z);
-        }
     }
 
     // Keeps Euler angles; turning a vector about y is all the scripts need.
