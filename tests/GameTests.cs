@@ -281,20 +281,17 @@ public class GameTests
     [Fact]
     public void J9_PopupsShowTheTargetAndTheKeysReached()
     {
-        BallStart game = Play(3);
-        game.nbkeys = 4;
-        game.winlevel = true;
-        Engine.Run(1.2f);
-        Transform win = GameObject.Find("WinPopup(Clone)").transform;
-        Assert.Equal(Scenes.targets[2], win.FindChild("Target").GetComponent<Text>().text);
-        Assert.Equal("4", win.FindChild("Reached").GetComponent<Text>().text);
-        game = Play(3);
-        game.nbkeys = 2;
-        game.looselevel = true;
-        Engine.Run(1.2f);
-        Transform lose = GameObject.Find("LosePopup(Clone)").transform;
-        Assert.Equal(Scenes.targets[2], lose.FindChild("Target").GetComponent<Text>().text);
-        Assert.Equal("2", lose.FindChild("Reached").GetComponent<Text>().text);
+        foreach (bool win in new[] { true, false })
+        {
+            BallStart game = Play(3);
+            game.nbkeys = win ? 4 : 2;
+            game.winlevel = win;
+            game.looselevel = !win;
+            Engine.Run(1.2f);
+            Transform popup = GameObject.Find(win ? "WinPopup(Clone)" : "LosePopup(Clone)").transform;
+            Assert.Equal(Scenes.targets[2], popup.FindChild("Target").GetComponent<Text>().text);
+            Assert.Equal(game.nbkeys.ToString(), popup.FindChild("Reached").GetComponent<Text>().text);
+        }
     }
 
     [Theory]
