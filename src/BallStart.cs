@@ -262,10 +262,10 @@ public class BallStart : MonoBehaviour
                     lastlevel = level;
                     PlayerPrefs.SetInt("lastlevel", lastlevel);
                 }
-                //update nbcoins
-                PlayerPrefs.SetInt("nbcoins", nbcoins);
-                PlayerPrefs.Save();
             }
+            //update nbcoins
+            PlayerPrefs.SetInt("nbcoins", nbcoins);
+            PlayerPrefs.Save();
             if (level < 30)
             {
                 if (!lockman)

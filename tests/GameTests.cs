@@ -239,9 +239,12 @@ public class GameTests
     [InlineData(30)]
     public void AWinThatReachesLevelThirtyOpensTheLastPopup(int level)
     {
-        Play(level).winlevel = true;
+        BallStart game = Play(level);
+        game.nbcoins = 5;
+        game.winlevel = true;
         Engine.Run(1.2f);
         Assert.Equal(30, PlayerPrefs.GetInt("level"));
+        Assert.Equal(5, PlayerPrefs.GetInt("nbcoins"));
         Assert.NotNull(GameObject.Find("EndPopup(Clone)"));
         Assert.Null(GameObject.Find("WinPopup(Clone)"));
     }
