@@ -632,7 +632,7 @@ public class BallStart : MonoBehaviour
     //repeat scene for button replay
     public void repeatscene()
     {
-        if (gagne)
+        if (gagne && !lockman)
         {
             level--;
             PlayerPrefs.SetInt("level", level);

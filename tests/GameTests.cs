@@ -232,6 +232,8 @@ public class GameTests
             Assert.True(opened.FindChild(text).GetComponent<Text>().enabled);
             Assert.False(opened.FindChild(text == "Text20" ? "Text40" : "Text20").GetComponent<Text>().enabled);
         }
+        Get<BallStart>("GameManager").repeatscene();
+        Assert.Equal(level, PlayerPrefs.GetInt("level"));
     }
 
     [Theory]
