@@ -29,24 +29,24 @@ public class Desintegration : MonoBehaviour {
     // Use this for initialization
     void Start () {
         particule = GetComponent<ParticleSystem>();
-        // The increments are applied once per Update and sized for 60 frames a second. From 100 to
-        // 500 over 5 s that is 400 / 300, about 1.33 per frame.
-        deltaSpeed = (endSpeed - startSpeed) / (duration*60f);
+        // The increments are per second, applied for each Update's share of duration. From 100 to
+        // 500 over 5 s that is 400 / 5, 80 a second.
+        deltaSpeed = (endSpeed - startSpeed) / duration;
         angularSpeed = startSpeed;
         time = 0f;
         stop = false;
 
-        deltaSize = (particule.shape.radius - 0.1f) / (duration * 60f);
+        deltaSize = (particule.shape.radius - 0.1f) / duration;
 
         forceCurve = new ParticleSystem.MinMaxCurve();
         forceCurve.mode = ParticleSystemCurveMode.Constant;
         forceCurve.constant = particule.forceOverLifetime.z.constant;
-        deltaForce = (100f - forceCurve.constant) / (duration * 60f);
+        deltaForce = (100f - forceCurve.constant) / duration;
 
         rateCurve = new ParticleSystem.MinMaxCurve();
         rateCurve.mode = ParticleSystemCurveMode.Constant;
         rateCurve.constant = particule.emission.rateOverTime.constant;
-        deltaRate = (1000f - rateCurve.constant) / (duration * 60f);
+        deltaRate = (1000f - rateCurve.constant) / duration;
     }
 	
 	// Update is called once per frame
@@ -55,19 +55,20 @@ public class Desintegration : MonoBehaviour {
         {
             euler = transform.rotation.eulerAngles;
             transform.rotation = Quaternion.Euler(euler.x, euler.y + angularSpeed * Time.deltaTime, euler.z);
-            angularSpeed += deltaSpeed;
+            float step = Mathf.Min(Time.deltaTime, duration - time);
+            angularSpeed += deltaSpeed * step;
 
             time += Time.deltaTime;
 
             ParticleSystem.ShapeModule shapeModule = particule.shape;
-            shapeModule.radius -= deltaSize;
+            shapeModule.radius -= deltaSize * step;
 
             ParticleSystem.ForceOverLifetimeModule forceModule = particule.forceOverLifetime;
-            forceCurve.constant += deltaForce;
+            forceCurve.constant += deltaForce * step;
             forceModule.z = forceCurve;
 
             ParticleSystem.EmissionModule emissionModule = particule.emission;
-            rateCurve.constant += deltaRate;
+            rateCurve.constant += deltaRate * step;
             emissionModule.rateOverTime = rateCurve;
 
         }

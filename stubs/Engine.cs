@@ -12,13 +12,13 @@ namespace UnityEngine
     public static class Engine
     {
         public static bool quit;
+        public static int fps = 60;
         internal static List<GameObject> roots = new List<GameObject>();
         internal static int scene = -1;
         internal static int pending = -1;
         private static Dictionary<int, Action> builders = new Dictionary<int, Action>();
         private static Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         private static List<Routine> routines = new List<Routine>();
-        private static long frames;
         private static double fixedTime;
 
         private class Routine
@@ -28,7 +28,7 @@ namespace UnityEngine
             public double wake;
         }
 
-        private static double now { get { return frames / 60.0; } }
+        private static double now;
 
         public static void Register(int buildIndex, Action build) { builders[buildIndex] = build; }
 
@@ -49,7 +49,7 @@ namespace UnityEngine
 
         public static void Run(float seconds)
         {
-            for (int i = 0; i < Math.Round(seconds * 60f) && !quit; i++)
+            for (int i = 0; i < Math.Round(seconds * fps) && !quit; i++)
                 Frame();
         }
 
@@ -72,7 +72,7 @@ namespace UnityEngine
                     if (b.started && Runs(b))
                         Send(b, "FixedUpdate");
             }
-            Time.deltaTime = 1f / 60f;
+            Time.deltaTime = 1f / fps;
             foreach (MonoBehaviour b in Live())
                 if (b.started && Runs(b))
                     Send(b, "Update");
@@ -84,7 +84,7 @@ namespace UnityEngine
                     Step(r);
             }
             Input.keyDown = null;
-            frames++;
+            now += 1.0 / fps;
             if (pending >= 0)
                 Load(pending);
         }

@@ -322,11 +322,12 @@ namespace UnityEngine
     public static class Mathf
     {
         public static float Floor(float f) { return (float)Math.Floor(f); }
+        public static float Min(float a, float b) { return Math.Min(a, b); }
     }
 
     public static class Time
     {
-        // 1/60 s in Update, 0.02 s in FixedUpdate.
+        // 1 / Engine.fps s in Update, 0.02 s in FixedUpdate.
         public static float deltaTime { get; internal set; }
     }
 

@@ -16,6 +16,7 @@ public class GameTests
     {
         PlayerPrefs.DeleteAll();
         Engine.quit = false;
+        Engine.fps = 60;
         Input.acceleration = Vector3.zero;
         Scenes.Register();
     }
@@ -492,9 +493,12 @@ public class GameTests
         Near(start + new Vector3(3f, 0f, 3f), walker.transform.position);
     }
 
-    [Fact]
-    public void J17_TheExplosionDisintegratesThenLeaves()
+    [Theory]
+    [InlineData(60)]
+    [InlineData(144)]
+    public void J17_TheExplosionDisintegratesThenLeaves(int fps)
     {
+        Engine.fps = fps;
         BallStart game = Play(1);
         game.nbkeys = 3;
         Engine.Run(0.1f);
