@@ -31,8 +31,14 @@ public class Wander : MonoBehaviour {
         controller.SimpleMove(forward * speed);
     }
 
-    void OnCollisionEnter(Collision col)
+    // Moves of a CharacterController raise this, not OnCollisionEnter. Each move also touches the
+    // floor, and that hit does not turn it.
+    void OnControllerColliderHit(ControllerColliderHit col)
     {
+        if (col.normal.y > 0.5f)
+        {
+            return;
+        }
 
         if (col.collider.tag == "wall")
         {
@@ -41,7 +47,7 @@ public class Wander : MonoBehaviour {
            
 
         }
-        // Every collision turns it 90 degrees, whatever it hit.
+        // Every other hit turns it 90 degrees, whatever it hit.
         int randint = 90;
         transform.Rotate(0f, randint, 0f);
 

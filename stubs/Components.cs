@@ -53,6 +53,12 @@ namespace UnityEngine
         public Collider collider { get; internal set; }
     }
 
+    public class ControllerColliderHit
+    {
+        public Collider collider { get; internal set; }
+        public Vector3 normal { get; internal set; }
+    }
+
     public class CharacterController : Collider
     {
         // Speed in units per second; y is ignored.

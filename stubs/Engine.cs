@@ -1,7 +1,8 @@
 // Stand-in for Unity's player loop (not Unity): builds the scene of a build index with the builder
 // that the host registers, and calls the scripts' Awake, Start, FixedUpdate (0.02 s steps), Update
-// (60 frames a second) and coroutines, as Unity does. There is no physics engine: the host delivers
-// collisions with Collide.
+// (fps frames a second, 60 unless the host sets it) and coroutines, as Unity does. There is no
+// physics engine: the host delivers collisions with Collide and a CharacterController's hits with
+// Hit.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -99,6 +100,16 @@ namespace UnityEngine
             foreach (Component c in obj.components.ToArray())
                 if (c is MonoBehaviour b)
                     Send(b, "OnCollision" + phase, collision);
+        }
+
+        // Sends OnControllerColliderHit to obj's behaviours: its CharacterController ran into other,
+        // whose surface faces normal.
+        public static void Hit(GameObject obj, Collider other, Vector3 normal)
+        {
+            var hit = new ControllerColliderHit { collider = other, normal = normal };
+            foreach (Component c in obj.components.ToArray())
+                if (c is MonoBehaviour b)
+                    Send(b, "OnControllerColliderHit", hit);
         }
 
         internal static void StartCoroutine(MonoBehaviour owner, IEnumerator body)

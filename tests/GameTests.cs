@@ -488,7 +488,8 @@ public class GameTests
         Vector3 start = walker.transform.position;
         Engine.Run(1f);
         Near(start + new Vector3(0f, 0f, 3f), walker.transform.position);
-        Engine.Collide(walker, NewCollider("wall"), "Enter");
+        Engine.Hit(walker, NewCollider("Floor"), Vector3.up);
+        Engine.Hit(walker, NewCollider("wall"), new Vector3(0f, 0f, -1f));
         Engine.Run(1f);
         Near(start + new Vector3(3f, 0f, 3f), walker.transform.position);
     }
