@@ -48,8 +48,7 @@ public class Wander : MonoBehaviour {
 
         }
         // Every other hit turns it 90 degrees, whatever it hit.
-        int randint = 90;
-        transform.Rotate(0f, randint, 0f);
+        transform.Rotate(0f, 90f, 0f);
 
     }
 
