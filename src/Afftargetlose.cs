@@ -28,7 +28,7 @@ public class Afftargetlose : MonoBehaviour {
         else
             texttarget.text = tabletarget[level - 1];
 
-        textreached.text = (ballStart.nbkeys).ToString();
+        textreached.text = ballStart.nbkeys.ToString();
         
     
 

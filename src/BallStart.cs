@@ -171,7 +171,7 @@ public class BallStart : MonoBehaviour
                 if (GameObject.Find("key") != null)
                 {
                     //explosion key animation
-                    GameObject Effect = Instantiate(explode, GameObject.Find("key").transform.position, GameObject.Find("key").transform.rotation);
+                    Instantiate(explode, GameObject.Find("key").transform.position, GameObject.Find("key").transform.rotation);
                     Destroy(GameObject.Find("key"));
                     keynok = false;
                     audioman.Play();
@@ -373,7 +373,7 @@ public class BallStart : MonoBehaviour
         }
 
         // TabLevels must hold the prefabs in level order, with at least 30 entries.
-        GameObject Levelinstance = Instantiate(TabLevels[level - 1], pospref, Quaternion.identity);
+        Instantiate(TabLevels[level - 1], pospref, Quaternion.identity);
     }
 
     /// <summary>
@@ -402,8 +402,7 @@ public class BallStart : MonoBehaviour
     /// </summary>
     public void RandomFloor()
     {
-        int l = TabSquares.Length;
-        print("length = " + l);
+        print("length = " + TabSquares.Length);
         print("idxfloor = " + idxfloor);
         TabSquares[idxfloor].GetComponent<Renderer>().sharedMaterial = matfloorbrown;
         TabSquares[idxfloor].tag = "floorbrown";
@@ -606,12 +605,12 @@ public class BallStart : MonoBehaviour
     /// </summary>
     private void AffPopUp(GameObject GameObj)
     {
-        GameObject Effect = Instantiate(GameObj) as GameObject;
-        Effect.SetActive(true);
-        Effect.transform.localScale = Vector3.zero;
-        Effect.transform.SetParent(m_canvas.transform, false);
-        Effect.GetComponent<Ricimi.Popup>().Open();
-        popupsave = Effect;
+        GameObject popup = Instantiate(GameObj);
+        popup.SetActive(true);
+        popup.transform.localScale = Vector3.zero;
+        popup.transform.SetParent(m_canvas.transform, false);
+        popup.GetComponent<Ricimi.Popup>().Open();
+        popupsave = popup;
     }
 
     //reload the current scene

@@ -70,7 +70,7 @@ public class accelerman : MonoBehaviour {
         {
             // Must be set before Destroy; the camera's CameraFollow then reloads the scene.
             cam.GetComponent<CameraFollow>().ok = false;
-            GameObject Effect = Instantiate(explosion, transform.position, transform.rotation) as GameObject;
+            Instantiate(explosion, transform.position, transform.rotation);
             Destroy(gameObject);
         }else if(col.collider.tag == "victory"){
             textman.text = "you win !";
