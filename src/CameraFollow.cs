@@ -12,13 +12,13 @@ public class CameraFollow : MonoBehaviour {
     public float smoothing = 5f;
     private Vector3 offset;
     public bool ok = true;
-    private AudioSource A;
+    private AudioSource audioman;
     private bool playman = true;
 
 
     // Use this for initialization
     void Start () {
-    A = gameObject.GetComponent<AudioSource>();
+    audioman = gameObject.GetComponent<AudioSource>();
         offset = transform.position - target.position;
 	}
 
@@ -39,7 +39,7 @@ public class CameraFollow : MonoBehaviour {
         {
             if (playman)
             {
-                A.Play();
+                audioman.Play();
                 playman = false;
             }
             // A new coroutine starts on every fixed step; the first one to finish reloads the

@@ -11,21 +11,21 @@ public class accelerman : MonoBehaviour {
 
 
     private bool go;
-    private bool yalala;
+    private bool tilt;
     public float accvelocity;
     public GameObject explosion;
     public GameObject cam;
     public Rigidbody rbman;
     public bool freezeman;
     public Text textman;
-    private AudioSource A;
+    private AudioSource audioman;
 
 
     // Use this for initialization
     void Start () {
         textman.text = string.Empty;
         rbman = GetComponent<Rigidbody>();
-        A = GetComponent<AudioSource>();
+        audioman = GetComponent<AudioSource>();
 
 	}
 	
@@ -39,7 +39,7 @@ public class accelerman : MonoBehaviour {
             // Velocity is reset every step, so sideways speed comes only from the current step's
             // tilt force.
             GetComponent<Rigidbody>().velocity = new Vector3(0, 0, accvelocity);
-            if (yalala)
+            if (tilt)
             {
                 Vector3 dir = new Vector3(Input.acceleration.x, 0, 0);
                 // Input.acceleration.x is device tilt in g, roughly -1 to 1. At a 0.02 s step the
@@ -65,7 +65,7 @@ public class accelerman : MonoBehaviour {
         {
             print("ok ca constraint");
             go = true;
-            yalala = true;
+            tilt = true;
         }else if(col.collider.tag == "ennemy")
         {
             // Must be set before Destroy; the camera's CameraFollow then reloads the scene.
@@ -74,18 +74,18 @@ public class accelerman : MonoBehaviour {
             Destroy(gameObject);
         }else if(col.collider.tag == "victory"){
             textman.text = "you win !";
-            A.Play();
+            audioman.Play();
             StartCoroutine(WaitForTime2(2f));
         }else if(col.collider.tag == "pipe")
         {
             go = false;
-            yalala = false;
+            tilt = false;
             StartCoroutine(WaitForTime(1f));
         }
         else
         {
             go = true;
-            yalala = true;
+            tilt = true;
             rbman.constraints = RigidbodyConstraints.None;
         }
     }
@@ -96,7 +96,7 @@ public class accelerman : MonoBehaviour {
         if (col.collider.tag == "quad")
         {
             go = true;
-            yalala = true;
+            tilt = true;
         }
     }
     /// <summary>
@@ -117,7 +117,7 @@ public class accelerman : MonoBehaviour {
 
         print("yalala");
         go = true;
-        yalala = true;
+        tilt = true;
 
 
 
