@@ -1,4 +1,4 @@
-// The jobs of ../shared/jobs.md (J1 to J18) and the rules they rest on, through the scenes as the
+// The game's jobs, one test each, and the rules they rest on, through the scenes as the
 // example builds them, on the engine stand-in's frame loop.
 using System;
 using System.IO;
@@ -56,7 +56,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J1_HomeShowsTheSavedTotals()
+    public void HomeShowsTheSavedTotals()
     {
         Engine.Load(0);
         Engine.Frame();
@@ -70,7 +70,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J2_LevelListShowsTheSavedLevelsTarget()
+    public void LevelListShowsTheSavedLevelsTarget()
     {
         PlayerPrefs.SetInt("level", 3);
         Engine.Load(1);
@@ -79,7 +79,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J3_ADarkLevelIsSetUpFromTheSavedProgress()
+    public void ADarkLevelIsSetUpFromTheSavedProgress()
     {
         PlayerPrefs.SetInt("music", 0);
         PlayerPrefs.SetInt("lastlevel", 9);
@@ -126,7 +126,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J4_TheBallRisesAfterASecondAndIsReady11SLater()
+    public void TheBallRisesAfterASecondAndIsReady11SLater()
     {
         BallStart game = Play(1);
         Engine.Run(0.95f);
@@ -141,7 +141,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J5_StarsGreyAtTheirThresholdsAndTheSliderStops()
+    public void StarsGreyAtTheirThresholdsAndTheSliderStops()
     {
         BallStart game = Play(1);
         Engine.Run(19.5f);
@@ -181,7 +181,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J6_TheKeyExplodesOnceAllKeysAreTaken()
+    public void TheKeyExplodesOnceAllKeysAreTaken()
     {
         BallStart game = Play(1);
         Vector3 key = GameObject.Find("key").transform.position;
@@ -196,7 +196,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J7_AWinSavesProgressThenOpensThePopupAndAnAd()
+    public void AWinSavesProgressThenOpensThePopupAndAnAd()
     {
         BallStart game = Play(1);
         game.nbcoins = 3;
@@ -268,7 +268,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J8_ALossOpensTheLosePopupAndStopsTheTimer()
+    public void ALossOpensTheLosePopupAndStopsTheTimer()
     {
         BallStart game = Play(3);
         Engine.Run(5f);
@@ -285,7 +285,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J9_PopupsShowTheTargetAndTheKeysReached()
+    public void PopupsShowTheTargetAndTheKeysReached()
     {
         foreach (bool win in new[] { true, false })
         {
@@ -306,7 +306,7 @@ public class GameTests
     [InlineData("startHome", 0, "Quit")]
     [InlineData("loadhomescene", 0, "Quit")]
     [InlineData("reloadscene", 2, "GameManager")]
-    public void J10_ButtonsLoadTheirScenes(string button, int scene, string shown)
+    public void ButtonsLoadTheirScenes(string button, int scene, string shown)
     {
         BallStart game = Play(1);
         typeof(BallStart).GetMethod(button).Invoke(game, null);
@@ -334,7 +334,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J11_LevelElevensFloorsTurnBrownInTurn()
+    public void LevelElevensFloorsTurnBrownInTurn()
     {
         BallStart game = Play(11);
         Transform level = GameObject.Find("Level11(Clone)").transform;
@@ -354,7 +354,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J12_EscapeQuits()
+    public void EscapeQuits()
     {
         Engine.Load(0);
         Engine.Frame("escape");
@@ -373,7 +373,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J13_TheSpotFollowsTheBallAndReloadsOnceItIsLost()
+    public void TheSpotFollowsTheBallAndReloadsOnceItIsLost()
     {
         BallStart game = Play(8);
         Light light = game.spotman.GetComponent<Light>();
@@ -392,7 +392,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J14_TheBallRunsOnAQuadAndStopsOffIt()
+    public void TheBallRunsOnAQuadAndStopsOffIt()
     {
         Rigidbody ball = Play(1).ballman.GetComponent<Rigidbody>();
         Collider quad = NewCollider("quad");
@@ -442,7 +442,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J15_TheEnemyPatrolsBetweenItsDestinations()
+    public void TheEnemyPatrolsBetweenItsDestinations()
     {
         Play(1);
         Engine.Frame();
@@ -481,7 +481,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J16_TheWalkerWalksAndTurnsAtEachCollision()
+    public void TheWalkerWalksAndTurnsAtEachCollision()
     {
         Play(1);
         GameObject walker = GameObject.Find("Walker");
@@ -497,7 +497,7 @@ public class GameTests
     [Theory]
     [InlineData(60)]
     [InlineData(144)]
-    public void J17_TheExplosionDisintegratesThenLeaves(int fps)
+    public void TheExplosionDisintegratesThenLeaves(int fps)
     {
         Engine.fps = fps;
         BallStart game = Play(1);
@@ -524,7 +524,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J18_AdsRequestedAtStartShowWhenAskedOnceLoaded()
+    public void AdsRequestedAtStartShowWhenAskedOnceLoaded()
     {
         Play(1);
         pubmanager pub = Get<pubmanager>("PubManager");
