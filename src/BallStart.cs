@@ -182,7 +182,7 @@ public class BallStart : MonoBehaviour
             //affect slider
             actualTime += Time.deltaTime;
             // The slider moves in whole-second steps. With a 60 s entry it shows 0.333 at 20 s,
-            // and at 21 s it shows 0.35, which costs the first star.
+            // just over 0.33, which costs the first star.
             seconds = Mathf.Floor(actualTime);
             if (!lock100)
             {
